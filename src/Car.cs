@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Templates;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;

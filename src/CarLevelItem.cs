@@ -1,4 +1,3 @@
-using GameBase;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using DG.Tweening;
-using Templates;
 
 /// <summary>
 /// Owns the car list, map shrinking, arena countdown and death handling.

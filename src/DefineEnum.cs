@@ -15,7 +15,8 @@ public enum GameState
     GameStateReadying,
     GameStatePlaying,
     GameStateVictory,
-    GameStateResult
+    GameStateResult,
+    GameStateEnding
 };
 
 /// <summary>
