@@ -69,6 +69,11 @@ public class ArenaResult : MonoBehaviour
         }
 
         StatServer.Instance.EndGame(2, top);
+        // The round's coins are the score of the player's rank; the waiting page counts the change up.
+        iconNum = CarLevelItem.GetCarLevel(SaveManager.Instance.playerLevel).LevelScore();
+        SaveManager.Instance.coinChangeValue = iconNum;
+        SaveManager.Instance.SaveCoinCount(SaveManager.Instance.coinCount + iconNum);
+        iconObj.GetComponent<Text>().text = "" + iconNum;
     }
 
     IEnumerator DelayVisiblePannel()

@@ -40,6 +40,11 @@ public class ResultUI : MonoBehaviour
 		int killNum = GameManager.Instance.GetKillNum();
 		// The end-of-game stat is reported once, when this screen starts.
 		StatServer.Instance.EndGame(1, rank);
+		// The round's coins are the score of the player's rank; the waiting page counts the change up.
+		iconNum = CarLevelItem.GetCarLevel(SaveManager.Instance.playerLevel).LevelScore();
+		SaveManager.Instance.coinChangeValue = iconNum;
+		SaveManager.Instance.SaveCoinCount(SaveManager.Instance.coinCount + iconNum);
+		iconObj.GetComponent<UnityEngine.UI.Text>().text = string.Empty + iconNum;
 		rankText.GetComponent<UnityEngine.UI.Text>().text = string.Empty + rank;
 		killText.GetComponent<UnityEngine.UI.Text>().text = string.Empty + killNum;
 		if (NativeBridge.ISIphoneX())

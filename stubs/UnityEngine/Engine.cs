@@ -105,6 +105,14 @@ namespace UnityEngine
             Resources.registered[path] = asset;
         }
 
+        // Loads a scene root built as an asset: it goes live and wakes, as when Unity loads a scene.
+        public static void AddToScene(GameObject root)
+        {
+            root.inScene = true;
+            roots.Add(root);
+            RefreshActive(root);
+        }
+
         // A finger on the screen at this point, or lifted (null), from the next frame on.
         public static void SetFinger(Vector2? position)
         {

@@ -180,8 +180,16 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class Selectable : UIBehaviour
+    // Takes the press itself, so a press on it does not reach the handlers of its parents.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+        }
     }
 
     public class Button : Selectable
