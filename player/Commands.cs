@@ -164,12 +164,13 @@ public class Commands
         }
     }
 
-    // An active object by name, or by a path's last parts ("WaitingUI/playBtn").
+    // An active object by name (a copy's "(Clone)" may be left out), or by a path's last parts ("WaitingUI/playBtn").
     public static GameObject Find(string name)
     {
         foreach (GameObject go in Active())
         {
-            if (go.name == name || (name.Contains("/") && ("/" + Path(go)).EndsWith("/" + name, StringComparison.Ordinal))) return go;
+            string path = "/" + Path(go).Replace("(Clone)", "");
+            if (go.name == name || go.name == name + "(Clone)" || (name.Contains("/") && path.EndsWith("/" + name, StringComparison.Ordinal))) return go;
         }
         return null;
     }

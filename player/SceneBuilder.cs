@@ -387,7 +387,7 @@ public static class SceneBuilder
         Transform t = hud.transform;
         h.eventsystem = eventSystem;
         h.progressObj = Ui("progress", t);
-        h.waitingObj = Ui("waiting", t);
+        h.waitingObj = Text("waiting", t, "Loading");
         h.successObj = Text("success", t, "Success");
         h.failObj = Text("fail", t, "Failed");
         h.alertObj = Ui("alert", t);

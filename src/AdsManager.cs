@@ -151,6 +151,7 @@ public class AdsManager : MonoBehaviour
         MoPubAndroid.LoadBannerPluginsForAdUnits(_bannerAdUnits);
         MoPubAndroid.LoadInterstitialPluginsForAdUnits(_interstitialAdUnits);
         LoadInterstitialAd(false);
+        LoadRewardVideo();
        
     }
     private void Update()

@@ -118,8 +118,9 @@ public class GameManager : MonoBehaviour
         } 
 
         // Each round runs in a new GameLoop coroutine started from the end of the previous one, so
-        // rounds repeat for as long as this object lives.
-        StartCoroutine(GameLoop());
+        // rounds repeat for as long as this object lives. It is started by name, so that DebugReload
+        // can stop it.
+        StartCoroutine("GameLoop");
     }
 
     IEnumerator RoundWaiting()

@@ -59,6 +59,24 @@ public class ResultUI : MonoBehaviour
 		}
 	}
 
+	private void Update()
+	{
+		// Set by RewardAction. Result 1 doubles the coins after 0.5 s; result 2 ends the wait
+		// without doubling; any other value keeps polling.
+		if (waitingReward)
+		{
+			if (AdsManager.Instance.GetRewardResult() == 1)
+			{
+				waitingReward = false;
+				DoubleIcon(0.5f);
+			}
+			else if (AdsManager.Instance.GetRewardResult() == 2)
+			{
+				waitingReward = false;
+			}
+		}
+	}
+
 	private void DelayShowContinueBtn()
 	{
 		continueBtn.SetActive(true);

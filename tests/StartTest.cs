@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Diagnostics;
+using System.Threading;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,6 +58,18 @@ public abstract class StartTest : EngineTest
     {
         for (float t = 0; t < seconds && GameManager.Instance.gameState != state; t += 1f / 60f) Engine.Step(1f / 60f);
         return GameManager.Instance.gameState == state;
+    }
+
+    // The ad config's request runs on a worker thread in real time: frames run until it is answered or fails.
+    protected static void UntilAdConfig()
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!AdServer.TimeOut && !AdServer.adConfigGetAlready && clock.Elapsed.TotalSeconds < 15)
+        {
+            Engine.Step(1f / 60f);
+            Thread.Sleep(5);
+        }
+        Engine.Step(1f / 60f);
     }
 
     // Pushes every AI car off the island as if the player had hit it, so the player wins.
