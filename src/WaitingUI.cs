@@ -78,6 +78,8 @@ public class WaitingUI : MonoBehaviour
     {
         // Polled every frame so the button hides right after a purchase.
         removeAdBtn.SetActive(!PurchaseManager.isNoAds);
+        // The arena opens at its unlock level, which the remote ad config may change.
+        arenaObj.SetActive(SaveManager.Instance.playerLevel >= GameConfig.arenaActiveLevel);
         // Only rebuilds the rank display when the saved level changes; playerLevelID starts at 0,
         // so a saved level of 0 never triggers a build.
         if (playerLevelID != SaveManager.Instance.playerLevel) {
