@@ -344,6 +344,8 @@ public class StatServer : MonoBehaviour
          {
              var timeTask = Task.Run(() =>
              {
+                // Each post has a request of its own; a shared one is overwritten when events go out together.
+                HttpWebRequest request = null;
                 try
                 {
                     // This callback is process-wide. It applies to every HttpWebRequest made

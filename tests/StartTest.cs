@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Threading;
@@ -13,10 +14,14 @@ public abstract class StartTest : EngineTest
     protected readonly StringWriter output = new StringWriter();
     protected Commands commands;
 
-    protected StartTest()
+    protected StartTest() : this(true)
+    {
+    }
+
+    protected StartTest(bool start)
     {
         UnityEngine.Random.InitState(11);
-        Start();
+        if (start) Start();
     }
 
     // A new start of the game on the same device: the scene is unloaded and built again.
@@ -60,16 +65,23 @@ public abstract class StartTest : EngineTest
         return GameManager.Instance.gameState == state;
     }
 
-    // The ad config's request runs on a worker thread in real time: frames run until it is answered or fails.
-    protected static void UntilAdConfig()
+    // Requests run on worker threads in real time: frames run until the condition holds, for at most 15 s.
+    protected static bool Until(Func<bool> done)
     {
         Stopwatch clock = Stopwatch.StartNew();
-        while (!AdServer.TimeOut && !AdServer.adConfigGetAlready && clock.Elapsed.TotalSeconds < 15)
+        while (!done() && clock.Elapsed.TotalSeconds < 15)
         {
             Engine.Step(1f / 60f);
-            Thread.Sleep(5);
+            Thread.Sleep(1);
         }
         Engine.Step(1f / 60f);
+        return done();
+    }
+
+    // The ad config is answered, or its request has failed.
+    protected static void UntilAdConfig()
+    {
+        Until(() => AdServer.TimeOut || AdServer.adConfigGetAlready);
     }
 
     // Pushes every AI car off the island as if the player had hit it, so the player wins.

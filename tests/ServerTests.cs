@@ -1,0 +1,138 @@
+using System;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ServerTests : ServerTest
+{
+    [Fact]
+    public void FirstStartRegistersALaterStartLogsInAndTheHeartbeatSyncs()
+    {
+        Serve();
+        Assert.True(Until(() => Stats("Reg").Length == 1));
+        string uid = SaveManager.Instance.uid;
+        Assert.Equal(32, uid.Length);
+        Assert.Contains(uid, System.IO.File.ReadAllText(server.UsersPath));
+        Assert.Equal(",", Stats("Start")[0].Split(',')[6] + ",");
+        Assert.True(Until(() => Stats("Sync").Length >= 1));
+        int syncs = Stats("Sync").Length;
+        Engine.Run(10.1f);
+        Assert.True(Until(() => Stats("Sync").Length == syncs + 1));
+        Assert.Equal(GameServer.Instance.gameModel.sync, Stats("Sync")[syncs].Split(',')[11]);
+
+        GameServer.GetAlready = false;
+        Start();
+        Assert.True(Until(() => Stats("Login").Length == 1));
+        Assert.True(GameServer.GetAlready);
+        Assert.Equal(uid, SaveManager.Instance.uid);
+        Assert.Equal(uid, Stats("Login")[0].Split(',')[6]);
+        Assert.Equal(2, Stats("Start").Length);
+        Assert.Single(Stats("Reg"));
+    }
+
+    [Fact]
+    public void RoundStatsReachTheLogAsCommaLines()
+    {
+        Serve("{\"bannerAd\":\"1,0\",\"screenAd\":\"1,0,1,0\"}");
+        Assert.True(Until(() => GameServer.GetAlready && AdServer.adConfigGetAlready));
+        Do("type nameInput Tom", "wait 1", "click playBtn");
+        Assert.True(RunUntil(GameState.GameStateResult, 40));
+        string rank = TextOf("rank");
+        SaveManager.Instance.SavePlayerLevel(11);
+        Do("wait 2", "click continueBtn", "wait 1.5", "click arenaBtn", "click timeLimitBtn", "click watchBtn");
+        GameManager.Instance.GetComponent<PurchaseManager>().ProcessPurchase(
+            new PurchaseEventArgs(new Product(new ProductDefinition("No_Ads", "No_Ads", ProductType.NonConsumable))));
+
+        Assert.True(Until(() => Stats("AdVideo").Length == 1 && Stats("PaySucc").Length == 1 && Stats("AdInsertShowSucc").Length == 1));
+        Assert.Equal("VG9t", Stats("NickName")[0].Split(',')[11]);
+        Assert.Equal("1", Stats("BeginGame")[0].Split(',')[11]);
+        Assert.Equal("1", Stats("AdVideo")[0].Split(',')[11]);
+        Assert.Single(Stats("AdInsertShow"));
+        Assert.Equal("299", Stats("PaySucc")[0].Split(',')[11]);
+        string[] end = Stats("EndGame")[0].Split(',');
+        Assert.Equal(20, end.Length);
+        Assert.Equal(new[] { "EndGame", "1.0.0", "1", "1", "0", NativeBridge.GetIDFA(), SaveManager.Instance.uid, "0", "1", "", "", "1", rank },
+            end[..13]);
+        Assert.True(Logged("AppsFlyer: GameFinish {duration="));
+        Assert.True(Logged("AppsFlyer: ShowInterstitial"));
+    }
+
+    [Fact]
+    public void DebugProxyAddressCarriesStatsAndNoUidDropsThem()
+    {
+        Serve(null, false);
+        Do("click openDebugBtn", "type proxyInput 127.0.0.1:" + server.Port, "click proxyBtn", "type nameInput Ann");
+        Until(() => Logged("GameServer download fail!"));
+        Assert.Empty(Stats("NickName"));
+        SaveManager.Instance.SaveUid("u-debug");
+        Do("type nameInput Ann");
+        Assert.True(Until(() => Stats("NickName").Length == 1));
+        Assert.Equal("u-debug", Stats("NickName")[0].Split(',')[6]);
+    }
+
+    [Fact]
+    public void RemoteAdConfigOverridesTheDefaultsAndStartsTheCooldown()
+    {
+        Serve("{\"bannerAd\":\"1,0\",\"screenAd\":\"1,0,30,1\",\"arenaActiveLevel\":\"3\",\"arenaTime\":\"45\",\"aiRevive\":\"0.25\"}");
+        UntilAdConfig();
+        Assert.True(AdServer.adConfigGetAlready);
+        Assert.Equal(45, GameConfig.arenaTime);
+        Assert.Equal(3, GameConfig.arenaActiveLevel);
+        Assert.Equal(0.25f, GameConfig.aiRevive);
+        Assert.True(Logged("MoPub stand-in: banner created"));
+        Assert.True(AdsManager.Instance.IsAllowShowBanner());
+        Assert.False(AdsManager.Instance.IsAllowShowInterstitial());
+        Engine.Run(30.5f);
+        Assert.True(AdsManager.Instance.IsAllowShowInterstitial());
+        AdsManager.Instance.ShowInterstitialAd();
+        Assert.False(AdsManager.Instance.IsAllowShowInterstitial());
+    }
+
+    [Fact]
+    public void AdWindowsByDayAndHourAndAZeroCooldownBlock()
+    {
+        Serve("{\"bannerAd\":\"1,1\",\"screenAd\":\"2,0,5,0\"}");
+        UntilAdConfig();
+        Assert.False(AdsManager.Instance.IsAllowShowBanner());
+        Assert.False(Logged("MoPub stand-in: banner created"));
+        Assert.False(AdsManager.Instance.IsAllowShowInterstitial());
+
+        System.IO.File.WriteAllText(server.SettingsFile, "{\"bannerAd\":\"1,0\",\"screenAd\":\"1,0,0,0\"}");
+        AdServer.adConfigGetAlready = false;
+        Start();
+        UntilAdConfig();
+        Engine.Run(1);
+        Assert.False(AdsManager.Instance.IsAllowShowBanner());
+        Assert.False(AdsManager.Instance.IsAllowShowInterstitial());
+    }
+
+    [Fact]
+    public void RefusedLoginLeavesTheUidAndSkipsTheHeartbeat()
+    {
+        SaveManager.Instance.SaveUid("stranger");
+        Serve();
+        Assert.True(Until(() => GameServer.Instance.gameModel.act == 0 && Stats("Start").Length == 1));
+        Engine.Run(13);
+        Assert.False(GameServer.GetAlready);
+        Assert.Equal("stranger", SaveManager.Instance.uid);
+        Assert.Empty(Stats("Login"));
+        Assert.Empty(Stats("Sync"));
+    }
+
+    [Fact]
+    public void WithoutTheServerTheDefaultsApplyAndTheGamePlaysOn()
+    {
+        Offline();
+        UntilAdConfig();
+        Assert.True(AdServer.TimeOut);
+        Assert.False(AdServer.adConfigGetAlready);
+        Assert.True(AdsManager.Instance.IsAllowShowInterstitial());
+        Assert.True(Logged("MoPub stand-in: banner created"));
+        Do("click playBtn");
+        Assert.True(RunUntil(GameState.GameStateResult, 40));
+        Do("wait 2", "click continueBtn", "wait 0.1");
+        Assert.True(Logged("MoPub stand-in: interstitial shown"));
+        Assert.Equal(GameState.GameStateWaiting, GameManager.Instance.gameState);
+    }
+}
