@@ -10,7 +10,6 @@ using StubServer;
 public abstract class ServerTest : StartTest
 {
     protected ProxyServer server;
-    readonly IWebProxy platformProxy = WebRequest.DefaultWebProxy;
 
     protected ServerTest() : base(false)
     {
@@ -29,14 +28,7 @@ public abstract class ServerTest : StartTest
         string ca = Path.GetDirectoryName(Environment.GetEnvironmentVariable("SSL_CERT_FILE") ?? "/tmp/stub-server-ca/ca.pem");
         server = new ProxyServer(Path.Combine(dataDir, "server"), settings, ca) { Output = null };
         int port = server.Start();
-        // Without the stand-in, the platform proxy is a closed port: every request fails at once.
-        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + (asPlatformProxy ? port : 9));
-        Start();
-    }
-
-    protected void Offline()
-    {
-        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+        if (asPlatformProxy) WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
         Start();
     }
 
@@ -50,6 +42,5 @@ public abstract class ServerTest : StartTest
     {
         base.Dispose();
         if (server != null) server.Dispose();
-        WebRequest.DefaultWebProxy = platformProxy;
     }
 }

@@ -123,7 +123,7 @@ public class ServerTests : ServerTest
     [Fact]
     public void WithoutTheServerTheDefaultsApplyAndTheGamePlaysOn()
     {
-        Offline();
+        Start();
         UntilAdConfig();
         Assert.True(AdServer.TimeOut);
         Assert.False(AdServer.adConfigGetAlready);

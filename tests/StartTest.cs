@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Threading;
 using System.IO;
+using System.Net;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,6 +14,7 @@ public abstract class StartTest : EngineTest
 {
     protected readonly StringWriter output = new StringWriter();
     protected Commands commands;
+    readonly IWebProxy platformProxy = WebRequest.DefaultWebProxy;
 
     protected StartTest() : this(true)
     {
@@ -21,7 +23,15 @@ public abstract class StartTest : EngineTest
     protected StartTest(bool start)
     {
         UnityEngine.Random.InitState(11);
+        // No network: the game's requests go to a closed loopback port and fail at once.
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
         if (start) Start();
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        WebRequest.DefaultWebProxy = platformProxy;
     }
 
     // A new start of the game on the same device: the scene is unloaded and built again.
