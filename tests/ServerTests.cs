@@ -56,6 +56,18 @@ public class ServerTests : ServerTest
             end[..13]);
         Assert.True(Logged("AppsFlyer: GameFinish {duration="));
         Assert.True(Logged("AppsFlyer: ShowInterstitial"));
+
+        // The arena round that the video started: BeginGame(2), then EndGame(2, the player's place).
+        Assert.True(Until(() => Stats("BeginGame").Length == 2));
+        Assert.Equal("2", Stats("BeginGame")[1].Split(',')[11]);
+        Assert.True(RunUntil(GameState.GameStatePlaying, 5));
+        GameManager.Instance.leftTime = 1;
+        Assert.True(RunUntil(GameState.GameStateResult, 2));
+        Do("wait 1.1");
+        int place = 1;
+        while (Find("Item" + (place - 1) + "/Bg") == null) place++;
+        Assert.True(Until(() => Stats("EndGame").Length == 2));
+        Assert.Equal(new[] { "2", place.ToString() }, Stats("EndGame")[1].Split(',')[11..13]);
     }
 
     [Fact]

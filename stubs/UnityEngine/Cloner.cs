@@ -52,7 +52,6 @@ namespace UnityEngine
             Transform st = source.transform;
             GameObject copy = new GameObject(source.name, false, st is RectTransform);
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.activeSelfFlag = source.activeSelfFlag;
             Transform ct = copy.transform;
             ct.localPosition = st.localPosition;

@@ -100,7 +100,6 @@ namespace UnityEngine
 
         public Transform transform { get { return tf; } }
         public GameObject gameObject { get { return this; } }
-        public int layer { get; set; }
 
         public string tag
         {
@@ -175,29 +174,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject root in Engine.roots.ToArray())
-            {
-                if (!root.activeInHierarchy) continue;
-                GameObject found = root.name == name ? root : FindActive(root.transform, name);
-                if (found != null) return found;
-            }
-            return null;
-        }
-
-        static GameObject FindActive(Transform t, string name)
-        {
-            foreach (Transform c in t.children)
-            {
-                if (!c.gameObject.activeSelf) continue;
-                if (c.name == name) return c.gameObject;
-                GameObject found = FindActive(c, name);
-                if (found != null) return found;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -259,15 +235,7 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
 
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction
