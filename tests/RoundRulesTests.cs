@@ -54,6 +54,20 @@ public class RoundRulesTests : StartTest
     }
 
     [Fact]
+    public void AiCarsTurnAtABoundedRateTowardPointsOnTheIsland()
+    {
+        CarsController cars = Play();
+        AICar ai = cars.cars[0].GetComponent<AICar>();
+        for (int i = 0; i < 120; i++)
+        {
+            float before = ai.transform.eulerAngles.y;
+            Engine.Step(1f / 60f);
+            Assert.True(Util.GetMinAngleByAngles(before, ai.transform.eulerAngles.y) <= ai.angularSpeed / 60f + 0.01f);
+        }
+        Assert.All(cars.cars, c => Assert.False(c != cars.playerCar && c.GetComponent<Car>().GetWillDie()));
+    }
+
+    [Fact]
     public void PagesKeptByNameAcrossStates()
     {
         Do("click playBtn", "wait 0.1");
