@@ -136,7 +136,7 @@ public class Commands
 
     static PointerEventData Pointer(GameObject target, Vector2 position)
     {
-        return new PointerEventData(EventSystem.current) { position = position, pointerEnter = target, pointerPress = target };
+        return new PointerEventData(EventSystem.current) { position = position, pointerEnter = target };
     }
 
     // As the EventSystem does: the event goes to the first object up the hierarchy that handles it.

@@ -126,7 +126,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
 
         // Overlay canvas: no camera.
         public Camera pressEventCamera { get { return null; } }
@@ -162,11 +161,9 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
 
-        internal float alpha = 1f;
-
+        // Nothing is drawn, so there is no alpha to fade.
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
-            this.alpha = alpha;
         }
     }
 
