@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -44,30 +45,31 @@ public class ServerTests : ServerTest
         GameManager.Instance.GetComponent<PurchaseManager>().ProcessPurchase(
             new PurchaseEventArgs(new Product(new ProductDefinition("No_Ads", "No_Ads", ProductType.NonConsumable))));
 
-        Assert.True(Until(() => Stats("AdVideo").Length == 1 && Stats("PaySucc").Length == 1 && Stats("AdInsertShowSucc").Length == 1));
+        // The arena round that the video started, played out before the stats are awaited.
+        Assert.True(RunUntil(GameState.GameStatePlaying, 5));
+        GameManager.Instance.leftTime = 1;
+        Assert.True(RunUntil(GameState.GameStateResult, 2));
+        Engine.Step(0.02f);
+        // The place as the results open: cars still bumping afterwards may reorder the board.
+        Transform rows = Find("ArenaResult").GetComponent<ArenaResult>().scrollContent.transform;
+        int place = 1;
+        while (!rows.Find("Item" + (place - 1) + "/Bg").gameObject.activeSelf) place++;
+        // Posts run on pool threads and may arrive in any order.
+        Assert.True(Until(() => Stats("AdVideo").Length == 1 && Stats("PaySucc").Length == 1 && Stats("AdInsertShowSucc").Length == 1
+            && Stats("BeginGame").Length == 2 && Stats("EndGame").Length == 2));
         Assert.Equal("VG9t", Stats("NickName")[0].Split(',')[11]);
-        Assert.Equal("1", Stats("BeginGame")[0].Split(',')[11]);
+        Assert.Equal(new[] { "1", "2" }, Stats("BeginGame").Select(l => l.Split(',')[11]).OrderBy(m => m));
         Assert.Equal("1", Stats("AdVideo")[0].Split(',')[11]);
         Assert.Single(Stats("AdInsertShow"));
         Assert.Equal("299", Stats("PaySucc")[0].Split(',')[11]);
-        string[] end = Stats("EndGame")[0].Split(',');
+        string[] end = Stats("EndGame").Select(l => l.Split(',')).OrderBy(l => l[11]).First();
         Assert.Equal(20, end.Length);
         Assert.Equal(new[] { "EndGame", "1.0.0", "1", "1", "0", NativeBridge.GetIDFA(), SaveManager.Instance.uid, "0", "1", "", "", "1", rank },
             end[..13]);
         Assert.True(Logged("AppsFlyer: GameFinish {duration="));
         Assert.True(Logged("AppsFlyer: ShowInterstitial"));
 
-        // The arena round that the video started: BeginGame(2), then EndGame(2, the player's place).
-        Assert.True(Until(() => Stats("BeginGame").Length == 2));
-        Assert.Equal("2", Stats("BeginGame")[1].Split(',')[11]);
-        Assert.True(RunUntil(GameState.GameStatePlaying, 5));
-        GameManager.Instance.leftTime = 1;
-        Assert.True(RunUntil(GameState.GameStateResult, 2));
-        Do("wait 1.1");
-        int place = 1;
-        while (Find("Item" + (place - 1) + "/Bg") == null) place++;
-        Assert.True(Until(() => Stats("EndGame").Length == 2));
-        Assert.Equal(new[] { "2", place.ToString() }, Stats("EndGame")[1].Split(',')[11..13]);
+        Assert.Contains(Stats("EndGame"), l => l.Split(',')[11] == "2" && l.Split(',')[12] == place.ToString());
     }
 
     [Fact]
