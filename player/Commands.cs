@@ -1,5 +1,6 @@
 // The start's typed commands, turned into what a finger does on the device. Run returns the command as
 // frame steps: the caller runs one frame between steps, in real time (the start) or at full speed (the tests).
+// As on the device, the EventSystem hands the input on inside the next frame's Update.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,16 +57,19 @@ public class Commands
             else if (verb == "click")
             {
                 Click(target);
+                yield return null;
             }
             else if (verb == "type")
             {
                 Type(target, line.Trim().Substring(line.Trim().IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).Trim());
+                yield return null;
             }
             else if (verb == "tap")
             {
                 PointerEventData data = Pointer(target, Center());
                 Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
                 Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+                yield return null;
             }
             else
             {
@@ -96,7 +100,7 @@ public class Commands
         Button button = target.GetComponent<Button>();
         if (button == null) output.WriteLine(target.name + " is not a button");
         else if (!button.enabled) output.WriteLine(target.name + " is off");
-        else Guard(() => button.onClick.Invoke());
+        else Handle(() => button.onClick.Invoke());
     }
 
     void Type(GameObject target, string text)
@@ -107,8 +111,11 @@ public class Commands
             output.WriteLine(target.name + " is not an input field");
             return;
         }
-        field.text = text;
-        Guard(() => field.onEndEdit.Invoke(text));
+        Handle(() =>
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        });
     }
 
     IEnumerator Drag(GameObject target, Vector2 from, Vector2 to)
@@ -146,22 +153,25 @@ public class Commands
         {
             T[] handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
             if (handlers.Length == 0) continue;
-            foreach (T h in handlers) Guard(() => call(h));
+            foreach (T h in handlers) Handle(() => call(h));
             return;
         }
     }
 
-    void Guard(Action action)
+    void Handle(Action action)
     {
-        try
+        EventSystem.current.Handle(() =>
         {
-            action();
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-            output.WriteLine("error: " + e.Message);
-        }
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                output.WriteLine("error: " + e.Message);
+            }
+        });
     }
 
     // An active object by name (a copy's "(Clone)" may be left out), or by a path's last parts ("WaitingUI/playBtn").

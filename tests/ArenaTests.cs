@@ -107,8 +107,7 @@ public class ArenaTests : StartTest
         Assert.Equal(spot.z, player.transform.position.z, 1);
         // A car parked within reach of the landing is knocked away from it.
         Car near = cars.cars[0].GetComponent<Car>();
-        near.lastCollisionCar = null;
-        for (int i = 0; i < 60 && near.lastCollisionCar == null; i++)
+        for (int i = 0; i < 60 && near.lastCollisionCar != player.gameObject; i++)
         {
             near.transform.position = spot + new Vector3(3.2f, 0, 0);
             Engine.Step(1f / 60f);

@@ -183,7 +183,10 @@ public class WaitingPageTests : StartTest
         Assert.True(RunUntil(GameState.GameStateVictory, 5));
         Assert.True(RunUntil(GameState.GameStateResult, 4));
         // After a round the debug reload still leaves one game loop: the next win is one level up.
-        Do("click continueBtn", "wait 0.1", "click openDebugBtn", "type levelInput 1", "click levelBtn", "wait 0.1", "click playBtn", "wait 3.1");
+        Do("click continueBtn", "wait 0.1", "click openDebugBtn", "type levelInput 1", "click levelBtn", "wait 1");
+        Assert.True(Vector3.Distance(new Vector3(0, 0, -3.9f), Player.transform.position) < 0.01f);
+        Do("click playBtn", "wait 4");
+        Assert.Equal(GameState.GameStatePlaying, GameManager.Instance.gameState);
         Assert.Single(Engine.SceneRoots, r => r.name.StartsWith("Level"));
         Do("click openDebugBtn", "click victoryBtn");
         Assert.True(RunUntil(GameState.GameStateResult, 9));

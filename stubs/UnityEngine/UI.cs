@@ -135,9 +135,27 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
+        // Stand-in: input from the start, handled in this object's Update, inside a frame as on the device.
+        readonly Queue<Action> input = new Queue<Action>();
+
+        public void Handle(Action press)
+        {
+            input.Enqueue(press);
+        }
+
         void OnEnable()
         {
             current = this;
+        }
+
+        void OnDisable()
+        {
+            input.Clear();
+        }
+
+        void Update()
+        {
+            while (input.Count > 0) input.Dequeue()();
         }
     }
 }
