@@ -534,6 +534,8 @@ public class AdsManager : MonoBehaviour
     void OnInterstitialExpiredEvent(string adUnitId)
     {
         Debug.Log("OnInterstitialExpiredEvent: " + adUnitId);
+        interstitialIsLoaded = false;
+        LoadInterstitialAd(false);
     }
 
     // Rewarded Video Events

@@ -34,7 +34,7 @@ public class ArenaResult : MonoBehaviour
         int count = scrollContent.transform.childCount;
         for (int i = count - 1; i >= 0; i--)
         {
-            Destroy(scrollContent.transform.GetChild(i).gameObject);
+            DestroyImmediate(scrollContent.transform.GetChild(i).gameObject);
         }
         var infoItems = GameManager.Instance.GetReportInfo();
         // Most kills first; on equal kills the smaller lastUpdateKillTime comes first. The

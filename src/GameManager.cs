@@ -118,9 +118,8 @@ public class GameManager : MonoBehaviour
         } 
 
         // Each round runs in a new GameLoop coroutine started from the end of the previous one, so
-        // rounds repeat for as long as this object lives. It is started by name, so that DebugReload
-        // can stop it.
-        StartCoroutine("GameLoop");
+        // rounds repeat for as long as this object lives.
+        StartCoroutine(GameLoop());
     }
 
     IEnumerator RoundWaiting()
@@ -455,7 +454,8 @@ public class GameManager : MonoBehaviour
 
     public void DebugReload()
     {
-        StopCoroutine("GameLoop");
+        // Stops the loop and the round it waits on, however they were started.
+        StopAllCoroutines();
         StartCoroutine("GameLoop");
     }
 }

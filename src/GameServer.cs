@@ -136,6 +136,8 @@ public class GameServer : MonoBehaviour
 
             StreamReader reader = new StreamReader (dataStream);
             string s = reader.ReadToEnd();
+            // Taken once: a second answer in the same frame would find it read out.
+            dataStream = null;
             Debug.Log("GameModel data:"+s);
             gameModel = JsonMapper.ToObject<GameModel>(s);
             int act = gameModel.act;

@@ -68,13 +68,21 @@ public class HUDUI : MonoBehaviour
 	{
 		// While an alert is showing, a new alert request is queued instead of replacing the
 		// current one.
-		if (this.hUDCategory == HUDCategory.HUDCategoryAlert && base.gameObject.activeInHierarchy && show)
+		if (this.hUDCategory == HUDCategory.HUDCategoryAlert && base.gameObject.activeInHierarchy && show && hUDCategory == HUDCategory.HUDCategoryAlert)
 		{
 			alertContents.Add(content);
 			return;
 		}
+		// A success or failure still waiting to close must not close what is shown now.
+		StopAllCoroutines();
 		this.hUDCategory = hUDCategory;
 		base.gameObject.SetActive(show);
+		// An overlay that is already visible runs no OnEnable, so the event system follows the new
+		// category here too.
+		if (show)
+		{
+			eventsystem.SetActive(hUDCategory == HUDCategory.HUDCategoryAlert);
+		}
 		waitingObj.SetActive(false);
 		successObj.SetActive(false);
 		failObj.SetActive(false);

@@ -9,7 +9,7 @@ public class LocalNotificationManager : MonoBehaviour
     {
         TestAndroidBridge.callAndroid();
         Debug.Log("sfdfefe:::::"+ TestAndroidBridge.AndroidData());
-        TestAndroidBridge.androidNotification(hour * 60 * 60 + minute * 60, "Car Bumper.io", message, isRepeatDay);
+        TestAndroidBridge.androidNotification(hour * 60 * 60 + minute * 60 + second, "Car Bumper.io", message, isRepeatDay);
 
     }
     

@@ -323,13 +323,13 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 				List<string> list = new List<string>(SaveManager.Instance.playerUnlockCar.Split(','));
 				list.Add(string.Empty + carUnlockItem.id);
 				SaveManager.Instance.SavePlayerUnlockCar(string.Join(",", list.ToArray()));
-				if (mScoreSequence == null)
+				// A sequence takes no more tweens once it has started, so a started one is replaced.
+				if (mScoreSequence == null || mScoreSequence.Elapsed() > 0)
 				{
 					mScoreSequence = DOTween.Sequence();
 					mScoreSequence.SetAutoKill(false);
 				}
-				// Counts the label down from the old total to the new one over 0.6 s. The sequence
-				// is kept and not auto-killed, so each later purchase appends its tween to it.
+				// Counts the label down from the old total to the new one over 0.6 s.
 				mScoreSequence.Append(DOTween.To(delegate(float value)
 				{
 					float value2 = Mathf.Floor(value);

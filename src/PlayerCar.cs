@@ -123,11 +123,12 @@ public class PlayerCar : Car
                     // 7, otherwise 35. This replaces the inspector value every frame.
                     maxReviveRange = Vector2.one * (ocean.localScale.x < 7 ? 20 : 35);
                     
-                    // The camera moves only when both axes stay inside the revive range. A step
-                    // that would go past either limit is dropped entirely rather than clamped.
+                    // The camera moves only when the revive spot, tilt ahead of it, stays inside the
+                    // revive range on both axes. A step that would go past either limit is dropped
+                    // entirely rather than clamped.
                     if (Mathf.Abs(ca.transform.position.x + targetX) < maxReviveRange.x)
                     {
-                        if (Mathf.Abs(ca.transform.position.z + targetY) < maxReviveRange.y)
+                        if (Mathf.Abs(ca.transform.position.z + tilt + targetY) < maxReviveRange.y)
                         {                        
                             float xFactor = 0.8f;
                             // Forward drags are scaled more than sideways ones to allow for the
@@ -248,14 +249,14 @@ public class PlayerCar : Car
     {
         base.AddScore(targetKillNumber, targetCar);
 
-        // This call makes a new enumerator, so it does not stop a hide that is already waiting.
-        StopCoroutine(DelayHiddenTip());
+        // Started and stopped by name, so a hide that is already waiting is stopped.
+        StopCoroutine("DelayHiddenTip");
         // Arena1 mode always shows +1; other modes show the number passed in.
         killTipGameObject.GetComponent<TextMesh>().text = "+" + (GameManager.Instance.gameMode == GameMode.GameModeArena1 ? 1 : targetKillNumber);
         killTipGameObject.SetActive(true);
         carsController.killCarInfoList.Add(targetCar.carInfoItem);
 
-        StartCoroutine(DelayHiddenTip());
+        StartCoroutine("DelayHiddenTip");
     }
 
     protected override void OnCarCollision(Vector3 collisionPoint, float targetMess)

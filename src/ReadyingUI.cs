@@ -57,8 +57,7 @@ public class ReadyingUI : MonoBehaviour
 		float duration = 0.4f;
 		text.CrossFadeAlpha(1f, duration, false);
 		textObj.transform.DOScale(new Vector3(1f, 1f, 1f), duration);
-		// FadeIn returns after one frame while its 0.4 s tweens keep running, so the outline comes
-		// back before GO! has fully appeared.
-		yield return null;
+		// Waits for the tweens, so the outline comes back once GO! has fully appeared.
+		yield return new WaitForSeconds(duration);
 	}
 }

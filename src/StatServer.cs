@@ -375,9 +375,11 @@ public class StatServer : MonoBehaviour
                          reqStream.Write(data, 0, data.Length);   
                     }
 
-                    response = (HttpWebResponse)request.GetResponse();
+                    // The response is closed at once, so its connection is released.
+                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                     // A non-null dataStream is what OnFinishAdConfigDownload treats as success.
                     dataStream = response.GetResponseStream();
+                    response.Close();
                 }
                  catch (WebException e)
                  {

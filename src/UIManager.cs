@@ -66,7 +66,7 @@ public class UIManager : MonoBehaviour
                 UpdateUIActive(new List<GameObject>() { victoryPrefab, GetScorePrefab()});
                 break;
             case GameState.GameStateResult:
-                UpdateUIActive(new List<GameObject>() { GetResultPrefab(), scorePrefab});
+                UpdateUIActive(new List<GameObject>() { GetResultPrefab(), GetScorePrefab()});
                 break;
         }
     }

@@ -120,9 +120,9 @@ public class WaitingUI : MonoBehaviour
             animationCoinBox.transform.localPosition = Vector3.zero;
             animationCoinBox.transform.DOMove(coinBox.transform.position, 0.5f).SetEase(Ease.OutQuart).SetDelay(.5f).OnComplete(delegate() {
                 animationCoinBox.SetActive(false);
-                // The sequence is kept and reused; auto-kill is off so later counts can be
-                // appended.
-                if (mScoreSequence == null) {
+                // The sequence is kept with auto-kill off, but takes no more counts once it has
+                // started, so a started one is replaced.
+                if (mScoreSequence == null || mScoreSequence.Elapsed() > 0) {
                     mScoreSequence = DOTween.Sequence();
                     mScoreSequence.SetAutoKill(false);
                 }

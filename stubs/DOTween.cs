@@ -248,6 +248,15 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        // Seconds played, after the delay.
+        public static float Elapsed(this Tween t, bool includeLoops = true)
+        {
+            return Math.Max(0, t.elapsed - t.delay);
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween

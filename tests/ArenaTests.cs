@@ -134,7 +134,9 @@ public class ArenaTests : StartTest
         GameManager.Instance.leftTime = 1;
         Assert.True(RunUntil(GameState.GameStateResult, 1.5f));
         Engine.Step(0.02f);
-        Assert.Equal("Time up", TextOf("timeBox/time"));
+        // The arena's own score page stays beside its results.
+        Assert.Equal("Time up", TextOf("ArenaScoreUI/time"));
+        Assert.False(Shown("ScoreUI"));
         Assert.False(Shown("ArenaResult/pannel"));
         Do("wait 1");
         Assert.True(Shown("ArenaResult/pannel"));
@@ -193,6 +195,20 @@ public class ArenaTests : StartTest
         Assert.False(Player.waitingRevive);
         Assert.Equal(1, Player.leftLife);
         Assert.False(Player.GetWillDie());
+    }
+
+    [Fact]
+    public void ReviveSpotBehindTheCentreStillMovesWithTheFinger()
+    {
+        Enter(true);
+        Player.transform.position = new Vector3(0, 0, -14);
+        Player.CarWillExit();
+        Do("wait 0.6");
+        Transform marker = Find("ReviveRange").transform;
+        float z = marker.position.z;
+        Assert.True(z < -3);
+        Do("drag PlayerEvent 540 900 540 1000");
+        Assert.NotEqual(z, marker.position.z);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -30,6 +31,42 @@ public class ServerTests : ServerTest
         Assert.Equal(uid, Stats("Login")[0].Split(',')[6]);
         Assert.Equal(2, Stats("Start").Length);
         Assert.Single(Stats("Reg"));
+    }
+
+    [Fact]
+    public void TwoRegistrationsAnsweredInOneFrameKeepTheModel()
+    {
+        Serve();
+        Assert.True(Until(() => Stats("Reg").Length == 1));
+        // Events without a uid each ask to register; both answers are in before the next frame.
+        SaveManager.Instance.SaveUid("");
+        StatServer.Instance.BeginGame(1);
+        StatServer.Instance.NickName("Ann");
+        System.Threading.Thread.Sleep(1000);
+        Assert.True(Until(() => Stats("Reg").Length == 2));
+        Assert.Empty(Engine.Exceptions);
+        Assert.NotNull(GameServer.Instance.gameModel);
+    }
+
+    [Fact]
+    public void EachStatsPostReleasesItsConnection()
+    {
+        Serve();
+        Assert.True(Until(() => Stats("Reg").Length == 1));
+        int open = Connections();
+        for (int i = 2; i <= 6; i++)
+        {
+            StatServer.Instance.GameStart();
+            Assert.True(Until(() => Stats("Start").Length == i));
+        }
+        // A closed connection leaves the established state a moment later.
+        for (int i = 0; i < 30 && Connections() > open + 1; i++) System.Threading.Thread.Sleep(100);
+        Assert.InRange(Connections(), 0, open + 1);
+    }
+
+    int Connections()
+    {
+        return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count(c => c.RemoteEndPoint.Port == server.Port && c.State == TcpState.Established);
     }
 
     [Fact]

@@ -188,9 +188,12 @@ public class WaitingPageTests : StartTest
         Do("click playBtn", "wait 4");
         Assert.Equal(GameState.GameStatePlaying, GameManager.Instance.gameState);
         Assert.Single(Engine.SceneRoots, r => r.name.StartsWith("Level"));
+        // A reload during play stops that round too: only the rounds played out report GameFinish.
+        Do("click openDebugBtn", "type levelInput 1", "click levelBtn", "wait 1", "click playBtn", "wait 4");
         Do("click openDebugBtn", "click victoryBtn");
         Assert.True(RunUntil(GameState.GameStateResult, 9));
         Assert.Equal(13, SaveManager.Instance.playerLevel);
+        lock (logs) Assert.Equal(2, logs.FindAll(l => l.StartsWith("AppsFlyer: GameFinish")).Count);
 
         Do("click openDebugBtn", "click deleteBtn");
         Assert.False(PlayerPrefs.HasKey("coinCount"));
@@ -209,6 +212,12 @@ public class WaitingPageTests : StartTest
         Assert.Null(Find("HUD"));
         UIManager.Instance.ShowHud(HUDCategory.HUDCategoryFail);
         Engine.Run(1.25f);
+        Assert.Null(Find("HUD"));
+
+        // An alert over the loading overlay takes input for its OK button.
+        UIManager.Instance.ToggleLoading(true);
+        UIManager.Instance.ShowAlert("Hi");
+        Do("click okBtn");
         Assert.Null(Find("HUD"));
     }
 

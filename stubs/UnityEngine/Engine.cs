@@ -337,7 +337,7 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj)
         {
             if (!obj) return;
             if (obj is GameObject go)
