@@ -16,8 +16,6 @@ public class StatServer : MonoBehaviour
 {
     public static string url = "https://stats.example/beetleB/android/log";
     public static bool TimeOut;
-    HttpWebRequest request;
-    HttpWebResponse response;
     Stream dataStream;
     //距离打点开始时间,延迟一会才打点
     private float heartBeatStartTime = 2f;
