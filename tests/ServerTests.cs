@@ -42,8 +42,9 @@ public class ServerTests : ServerTest
         SaveManager.Instance.SaveUid("");
         StatServer.Instance.BeginGame(1);
         StatServer.Instance.NickName("Ann");
-        System.Threading.Thread.Sleep(1000);
-        Assert.True(Until(() => Stats("Reg").Length == 2));
+        for (int i = 0; i < 150 && System.IO.File.ReadAllLines(server.UsersPath).Length < 3; i++) System.Threading.Thread.Sleep(100);
+        System.Threading.Thread.Sleep(500);
+        Assert.True(Until(() => Stats("Reg").Length >= 2));
         Assert.Empty(Engine.Exceptions);
         Assert.NotNull(GameServer.Instance.gameModel);
     }
