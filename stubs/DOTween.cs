@@ -251,7 +251,7 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         // Seconds played, after the delay.
-        public static float Elapsed(this Tween t, bool includeLoops = true)
+        public static float Elapsed(this Tween t)
         {
             return Math.Max(0, t.elapsed - t.delay);
         }
