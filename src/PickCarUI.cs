@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 /// Carousel that keeps five car models: two on each side of the selected car in the middle. The
 /// outer two are scaled to zero so they can animate in during a scroll.
 /// </summary>
-public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IDragHandler, IEventSystemHandler
+public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IDragHandler
 {
 	public GameObject carContentObj;
 
@@ -119,58 +119,58 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 			Object.Destroy(car);
 		}
 		cars = new List<GameObject>();
-		List<int> list = new List<int>();
+		List<int> slotIndexes = new List<int>();
 		// Neighbours wrap around the list. With 6 cars and currentIndex 0 the slots are 4,5,0,1,2.
 		// With fewer than 5 cars, indexes repeat.
-		int num = (currentIndex + 1 < carUnlockItems.Count) ? (currentIndex + 1) : 0;
-		int num2 = (num + 1 < carUnlockItems.Count) ? (num + 1) : 0;
-		int num3 = (currentIndex - 1 >= 0) ? (currentIndex - 1) : (carUnlockItems.Count - 1);
-		int num4 = (num3 - 1 >= 0) ? (num3 - 1) : (carUnlockItems.Count - 1);
-		list.Add(num4);
-		list.Add(num3);
-		list.Add(currentIndex);
-		list.Add(num);
-		list.Add(num2);
+		int nextIndex = (currentIndex + 1 < carUnlockItems.Count) ? (currentIndex + 1) : 0;
+		int secondNextIndex = (nextIndex + 1 < carUnlockItems.Count) ? (nextIndex + 1) : 0;
+		int previousIndex = (currentIndex - 1 >= 0) ? (currentIndex - 1) : (carUnlockItems.Count - 1);
+		int secondPreviousIndex = (previousIndex - 1 >= 0) ? (previousIndex - 1) : (carUnlockItems.Count - 1);
+		slotIndexes.Add(secondPreviousIndex);
+		slotIndexes.Add(previousIndex);
+		slotIndexes.Add(currentIndex);
+		slotIndexes.Add(nextIndex);
+		slotIndexes.Add(secondNextIndex);
 		carContentObj.transform.localPosition = new Vector3(0f, 50f, -99f);
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < slotIndexes.Count; i++)
 		{
-			CarUnlockItem carUnlockItem = carUnlockItems[list[i]];
-			GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefab/Game/CarModel_" + carUnlockItem.id));
-			GameObject gameObject2 = new GameObject();
-			gameObject2.name = "carInner";
-			gameObject2.transform.parent = gameObject.transform;
-			gameObject2.transform.localPosition = Vector3.zero;
+			CarUnlockItem carUnlockItem = carUnlockItems[slotIndexes[i]];
+			GameObject carObj = Object.Instantiate(Resources.Load<GameObject>("Prefab/Game/CarModel_" + carUnlockItem.id));
+			GameObject carInner = new GameObject();
+			carInner.name = "carInner";
+			carInner.transform.parent = carObj.transform;
+			carInner.transform.localPosition = Vector3.zero;
 			// Body, eyes and tail are moved under carInner so the spin and the 180° facing turn
 			// leave the outer tilt and scale alone.
-			gameObject.transform.Find("Car_body").parent = gameObject2.transform;
-			gameObject.transform.Find("Car_Eyes").parent = gameObject2.transform;
-			gameObject.transform.Find("Car_Tail").parent = gameObject2.transform;
-			gameObject2.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
-			gameObject.transform.parent = carContentObj.transform;
-			float num5 = (i == 2) ? (carScale * carMidScale) : ((i == 0 || i == 4) ? 0f : carScale);
-			gameObject.transform.localScale = new Vector3(num5, num5, num5);
+			carObj.transform.Find("Car_body").parent = carInner.transform;
+			carObj.transform.Find("Car_Eyes").parent = carInner.transform;
+			carObj.transform.Find("Car_Tail").parent = carInner.transform;
+			carInner.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+			carObj.transform.parent = carContentObj.transform;
+			float scale = (i == 2) ? (carScale * carMidScale) : ((i == 0 || i == 4) ? 0f : carScale);
+			carObj.transform.localScale = new Vector3(scale, scale, scale);
 			// Five slots spread evenly across ScreenWidth - padding, centred on zero: with 800 and
 			// 40 the x positions are -380, -190, 0, 190, 380.
-			gameObject.transform.localPosition = new Vector3((float)i * (ScreenWidth - padding) / 4f - (ScreenWidth - padding) / 2f, 0f, 0f);
-			gameObject.transform.localRotation = Quaternion.Euler(-33f, 0f, 0f);
+			carObj.transform.localPosition = new Vector3(i * (ScreenWidth - padding) / 4f - (ScreenWidth - padding) / 2f, 0f, 0f);
+			carObj.transform.localRotation = Quaternion.Euler(-33f, 0f, 0f);
 			if (i == 2)
 			{
-				Transform transform = gameObject2.transform.Find("Car_body/Car_Glow");
-				if (transform != null)
+				Transform glow = carInner.transform.Find("Car_body/Car_Glow");
+				if (glow != null)
 				{
-					transform.gameObject.SetActive(true);
-					transform.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+					glow.gameObject.SetActive(true);
+					glow.localScale = new Vector3(0.6f, 0.6f, 0.6f);
 				}
 			}
 			else
 			{
-				Transform transform2 = gameObject2.transform.Find("Car_body/Car_Glow");
-				if (transform2 != null)
+				Transform glow = carInner.transform.Find("Car_body/Car_Glow");
+				if (glow != null)
 				{
-					transform2.gameObject.SetActive(false);
+					glow.gameObject.SetActive(false);
 				}
 			}
-			cars.Add(gameObject);
+			cars.Add(carObj);
 		}
 		leftBtnObj.GetComponent<UnityEngine.UI.Button>().enabled = true;
 		rightBtnObj.GetComponent<UnityEngine.UI.Button>().enabled = true;
@@ -187,15 +187,15 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 		detailObj.GetComponent<UnityEngine.UI.Text>().text = carUnlockItem.statement;
 		if (carUnlockItem.id == SaveManager.Instance.playerCarID)
 		{
-			UpdateState2Useed();
+			UpdateState2Used();
 		}
 		else
 		{
 			// playerUnlockCar is a comma-separated list of car ids, matched as strings.
-			bool flag = new List<string>(SaveManager.Instance.playerUnlockCar.Split(',')).Contains(string.Empty + carUnlockItem.id);
+			bool isUnlocked = new List<string>(SaveManager.Instance.playerUnlockCar.Split(',')).Contains(string.Empty + carUnlockItem.id);
 			// Unlock type 1 costs coins, 2 needs a rank level, 3 needs a rewarded ad. Anything
 			// else, or a car already unlocked, can be selected.
-			if (!flag && carUnlockItem.unlocktype == 1)
+			if (!isUnlocked && carUnlockItem.unlocktype == 1)
 			{
 				unlockTextObj.GetComponent<UnityEngine.UI.Text>().text = string.Empty + carUnlockItem.condition;
 				unlockIconObj.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>("UI/Common/jinbi");
@@ -208,7 +208,7 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 				unlockIconObj.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>("UI/Wating/ranklevel_" + carLevel.icon);
 				unlockObj.GetComponent<UnityEngine.UI.Button>().enabled = false;
 			}
-			else if (!flag && carUnlockItem.unlocktype == 3)
+			else if (!isUnlocked && carUnlockItem.unlocktype == 3)
 			{
 				unlockTextObj.GetComponent<UnityEngine.UI.Text>().text = "Free";
 				unlockIconObj.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>("UI/Common/play_icon");
@@ -240,7 +240,7 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 		detailObj.GetComponent<UnityEngine.UI.Text>().text = string.Empty;
 	}
 
-	private void UpdateState2Useed()
+	private void UpdateState2Used()
 	{
 		unlockTextObj.GetComponent<UnityEngine.UI.Text>().text = "Selected";
 		unlockTextObj.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0f, 22f, 0f);
@@ -252,13 +252,13 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 
 	public void LeftAction()
 	{
-		Transform transform = cars[2].transform.Find("carInner");
-		transform.DOKill();
-		transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
-		Transform transform2 = transform.transform.Find("Car_body/Car_Glow");
-		if (transform2 != null)
+		Transform carInner = cars[2].transform.Find("carInner");
+		carInner.DOKill();
+		carInner.localRotation = Quaternion.Euler(0f, 180f, 0f);
+		Transform glow = carInner.Find("Car_body/Car_Glow");
+		if (glow != null)
 		{
-			transform2.gameObject.SetActive(false);
+			glow.gameObject.SetActive(false);
 		}
 		// The row slides one slot (190 at the defaults) while the scales shift to match.
 		// UpdateCars then rebuilds the row around the new index 0.1 s after the 0.5 s tween ends.
@@ -283,15 +283,15 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 
 	public void RightAction()
 	{
-		Transform transform = cars[2].transform.Find("carInner");
-		transform.DOKill();
-		transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
-		Transform transform2 = transform.transform.Find("Car_body/Car_Glow");
-		if (transform2 != null)
+		Transform carInner = cars[2].transform.Find("carInner");
+		carInner.DOKill();
+		carInner.localRotation = Quaternion.Euler(0f, 180f, 0f);
+		Transform glow = carInner.Find("Car_body/Car_Glow");
+		if (glow != null)
 		{
-			transform2.gameObject.SetActive(false);
+			glow.gameObject.SetActive(false);
 		}
-		carContentObj.transform.DOLocalMoveX(0f - (ScreenWidth - padding) / 4f, 0.5f);
+		carContentObj.transform.DOLocalMoveX(-(ScreenWidth - padding) / 4f, 0.5f);
 		cars[1].transform.DOScale(0f, 0.5f);
 		cars[2].transform.DOScale(carScale, 0.5f);
 		cars[3].transform.DOScale(carScale * carMidScale, 0.5f);
@@ -313,13 +313,13 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 		CarUnlockItem carUnlockItem = carUnlockItems[currentIndex];
 		if (carUnlockItem.id != SaveManager.Instance.playerCarID)
 		{
-			bool flag = new List<string>(SaveManager.Instance.playerUnlockCar.Split(',')).Contains(string.Empty + carUnlockItem.id);
-			if (!flag && carUnlockItem.unlocktype == 1)
+			bool isUnlocked = new List<string>(SaveManager.Instance.playerUnlockCar.Split(',')).Contains(string.Empty + carUnlockItem.id);
+			if (!isUnlocked && carUnlockItem.unlocktype == 1)
 			{
 				// The button is enabled only when coinCount >= condition, so the new total does
 				// not go below zero through this path.
-				int num = SaveManager.Instance.coinCount - carUnlockItem.condition;
-				SaveManager.Instance.SaveCoinCount(num);
+				int coinsLeft = SaveManager.Instance.coinCount - carUnlockItem.condition;
+				SaveManager.Instance.SaveCoinCount(coinsLeft);
 				List<string> list = new List<string>(SaveManager.Instance.playerUnlockCar.Split(','));
 				list.Add(string.Empty + carUnlockItem.id);
 				SaveManager.Instance.SavePlayerUnlockCar(string.Join(",", list.ToArray()));
@@ -332,13 +332,12 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 				// Counts the label down from the old total to the new one over 0.6 s.
 				mScoreSequence.Append(DOTween.To(delegate(float value)
 				{
-					float value2 = Mathf.Floor(value);
-					UpdateCoin((int)value2);
-				}, (float)(num + carUnlockItem.condition), (float)num, 0.6f));
+					UpdateCoin((int)Mathf.Floor(value));
+				}, coinsLeft + carUnlockItem.condition, coinsLeft, 0.6f));
 				UseCar(carUnlockItem.id);
-				UpdateState2Useed();
+				UpdateState2Used();
 			}
-			else if (!flag && carUnlockItem.unlocktype == 3)
+			else if (!isUnlocked && carUnlockItem.unlocktype == 3)
 			{
 				// The unlock happens later in Update, once AdsManager reports the reward result.
 				AdsManager.Instance.ShowRewardVideo();
@@ -366,7 +365,7 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 		list.Add(string.Empty + carUnlockItem.id);
 		SaveManager.Instance.SavePlayerUnlockCar(string.Join(",", list.ToArray()));
 		UseCar(carUnlockItem.id);
-		UpdateState2Useed();
+		UpdateState2Used();
 	}
 
 	public void OnPointerDown(PointerEventData eventData)
