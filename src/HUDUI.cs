@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class HUDUI : MonoBehaviour
 {
-	private HUDCategory hUDCategory;
+	private HUDCategory category;
 
 	[Header("进度")]
 	public GameObject progressObj;
@@ -51,9 +51,9 @@ public class HUDUI : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// OnEnable runs inside SetActive(true), after hUDCategory is set, so only alerts keep the
+		// OnEnable runs inside SetActive(true), after category is set, so only alerts keep the
 		// event system working for the OK button.
-		if (hUDCategory != HUDCategory.HUDCategoryAlert)
+		if (category != HUDCategory.HUDCategoryAlert)
 		{
 			eventsystem.SetActive(false);
 		}
@@ -64,24 +64,24 @@ public class HUDUI : MonoBehaviour
 		eventsystem.SetActive(true);
 	}
 
-	public void ToggleVisible(bool show, HUDCategory hUDCategory, string content = "")
+	public void ToggleVisible(bool show, HUDCategory category, string content = "")
 	{
 		// While an alert is showing, a new alert request is queued instead of replacing the
 		// current one.
-		if (this.hUDCategory == HUDCategory.HUDCategoryAlert && base.gameObject.activeInHierarchy && show && hUDCategory == HUDCategory.HUDCategoryAlert)
+		if (this.category == HUDCategory.HUDCategoryAlert && gameObject.activeInHierarchy && show && category == HUDCategory.HUDCategoryAlert)
 		{
 			alertContents.Add(content);
 			return;
 		}
 		// A success or failure still waiting to close must not close what is shown now.
 		StopAllCoroutines();
-		this.hUDCategory = hUDCategory;
-		base.gameObject.SetActive(show);
+		this.category = category;
+		gameObject.SetActive(show);
 		// An overlay that is already visible runs no OnEnable, so the event system follows the new
 		// category here too.
 		if (show)
 		{
-			eventsystem.SetActive(hUDCategory == HUDCategory.HUDCategoryAlert);
+			eventsystem.SetActive(category == HUDCategory.HUDCategoryAlert);
 		}
 		waitingObj.SetActive(false);
 		successObj.SetActive(false);
@@ -89,23 +89,23 @@ public class HUDUI : MonoBehaviour
 		alertObj.SetActive(false);
 		if (show)
 		{
-			if (hUDCategory == HUDCategory.HUDCategoryWaiting)
+			if (category == HUDCategory.HUDCategoryWaiting)
 			{
 				waitingObj.SetActive(true);
 			}
-			else if (hUDCategory == HUDCategory.HUDCategorySuccess)
+			else if (category == HUDCategory.HUDCategorySuccess)
 			{
 				successObj.SetActive(true);
 				// Success and failure close themselves after 1.2 s; waiting stays until it is
 				// hidden from outside.
 				StartCoroutine(ExecuteAfterTime(1.2f));
 			}
-			else if (hUDCategory == HUDCategory.HUDCategoryFail)
+			else if (category == HUDCategory.HUDCategoryFail)
 			{
 				failObj.SetActive(true);
 				StartCoroutine(ExecuteAfterTime(1.2f));
 			}
-			else if (hUDCategory == HUDCategory.HUDCategoryAlert)
+			else if (category == HUDCategory.HUDCategoryAlert)
 			{
 				alertContentObj.GetComponent<UnityEngine.UI.Text>().text = content;
 				alertObj.SetActive(true);
@@ -117,7 +117,7 @@ public class HUDUI : MonoBehaviour
 	private IEnumerator ExecuteAfterTime(float time)
 	{
 		yield return new WaitForSeconds(time);
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void BoomObj(GameObject obj)

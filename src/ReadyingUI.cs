@@ -19,8 +19,7 @@ public class ReadyingUI : MonoBehaviour
 
 	private void OnEnable()
 	{
-		UnityEngine.UI.Text component = textObj.GetComponent<UnityEngine.UI.Text>();
-		component.text = "READY?";
+		textObj.GetComponent<UnityEngine.UI.Text>().text = "READY?";
 		// Shows READY? for 2 s, then shrinks it to GO!. The outline is hidden during the fade and
 		// turned back on after it.
 		StartCoroutine(TextEffect());

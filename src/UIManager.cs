@@ -143,9 +143,9 @@ public class UIManager : MonoBehaviour
     /// <summary>
     /// 显示完成
     /// </summary>
-    public void ShowHud(HUDCategory complete)
+    public void ShowHud(HUDCategory category)
     {
-        hud.GetComponent<HUDUI>().ToggleVisible(true, complete, string.Empty);
+        hud.GetComponent<HUDUI>().ToggleVisible(true, category, string.Empty);
     }
     /// <summary>
     /// 弹出弹窗
