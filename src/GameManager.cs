@@ -6,29 +6,29 @@ using UnityEngine.UI;
 
 public class GameManager : MonoBehaviour
 {
-    [HeaderAttribute("关卡")]
+    [Header("关卡")]
     public GameObject[] levelScenes;
-    [HeaderAttribute("ai车")]
+    [Header("ai车")]
     public GameObject aiCarPrefab;
-    [HeaderAttribute("玩家车")]
+    [Header("玩家车")]
     public GameObject playerCarPrefab;
-    [HeaderAttribute("胜利相机")]
+    [Header("胜利相机")]
     public GameObject victoryCm;
-    [HeaderAttribute("地图每秒缩小的比例")]
+    [Header("地图每秒缩小的比例")]
     public float mapScaleRate = 0.01f;
-    [HeaderAttribute("地图缩小竞技场/普通模式的倍数")]
+    [Header("地图缩小竞技场/普通模式的倍数")]
     public float arenaMapScaleRateAdd = 2;
-    [HeaderAttribute("地图最小比例.基于初始比例")]
+    [Header("地图最小比例.基于初始比例")]
     public Vector3 mapMinScale = new Vector3(0.3f, 1, 0.3f);
-    [HeaderAttribute("AI黄金车最多的数量")]
+    [Header("AI黄金车最多的数量")]
     public int aiGoldMaxCount = 4;
-    [HeaderAttribute("推送内容")]
+    [Header("推送内容")]
     public string pushContent;
-    [HeaderAttribute("玩家国家代码")]
+    [Header("玩家国家代码")]
     public int PlayerCountryCode;
-    [HeaderAttribute("本地广告配置：Banner")]
+    [Header("本地广告配置：Banner")]
     public string bannerAd;
-    [HeaderAttribute("本地广告配置：插屏")]
+    [Header("本地广告配置：插屏")]
     public string screenAd;
 
     [HideInInspector]
@@ -359,14 +359,14 @@ public class GameManager : MonoBehaviour
         return item;
     }
 
-    public void ChangePalyerCarModel()
+    public void ChangePlayerCarModel()
     {
-        carsController.playerCar.GetComponent<PlayerCar>().ChangePalyerCarModel();
+        carsController.playerCar.GetComponent<PlayerCar>().ChangePlayerCarModel();
     }
 
     public void ChangePlayerCarSkin(bool next)
     {
-        carsController.playerCar.GetComponent<PlayerCar>().ChangePalyerCarSkin(next);
+        carsController.playerCar.GetComponent<PlayerCar>().ChangePlayerCarSkin(next);
     }
 
     public void RotatePlayerCar(Vector3 direction)
@@ -412,7 +412,7 @@ public class GameManager : MonoBehaviour
 
     public int GetRank()
     {
-        int aiCount = carsController.cars.Count;
+        int carCount = carsController.cars.Count;
         // A win always ranks first. Otherwise the rank is one more than the number of entries left
         // in cars.
         if (carsController.Victory())
@@ -420,7 +420,7 @@ public class GameManager : MonoBehaviour
             return 1;
         }
 
-        return aiCount + 1;
+        return carCount + 1;
     }
 
     /// <summary>

@@ -354,7 +354,7 @@ public class PickCarUI : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 	private void UseCar(int carID)
 	{
 		SaveManager.Instance.SavePlayerCarID(carID);
-		GameManager.Instance.ChangePalyerCarModel();
+		GameManager.Instance.ChangePlayerCarModel();
 	}
 
 	private void RewardUnlock()

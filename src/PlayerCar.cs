@@ -86,11 +86,11 @@ public class PlayerCar : Car
         {
             Vector3 position = Vector3.zero;
             Vector3 targetScreenPoint = ca.WorldToScreenPoint(GameManager.Instance.transform.position);
-            bool isMouse = false;
+            bool hasTouch = false;
 
             if (Input.touchCount > 0)
             {
-                Vector2 vector2 = Input.GetTouch(0).position;
+                Vector2 touchPoint = Input.GetTouch(0).position;
 
                 if (Input.GetTouch(0).phase == TouchPhase.Began)
                 {
@@ -98,13 +98,13 @@ public class PlayerCar : Car
                     // finger's distance from screen centre is stored so the first frame causes no
                     // jump.
                     lastPoint = ca.transform.localPosition;
-                    touchOffset = new Vector2(vector2.x - Screen.width/2, vector2.y - Screen.height/2);
+                    touchOffset = new Vector2(touchPoint.x - Screen.width/2, touchPoint.y - Screen.height/2);
                 }
-                position = new Vector3(vector2.x, vector2.y, targetScreenPoint.z);
-                isMouse = true;
+                position = new Vector3(touchPoint.x, touchPoint.y, targetScreenPoint.z);
+                hasTouch = true;
             }
 
-            if (isMouse)
+            if (hasTouch)
             {
                 // Removes the touch's starting offset, so the drag moves the camera relative to
                 // where the finger landed.
@@ -112,11 +112,11 @@ public class PlayerCar : Car
                 // Horizontal gap between the camera and the ground point it looks at, used to turn
                 // camera positions into ground positions and back.
                 float tilt = Mathf.Tan((90 - ca.transform.localEulerAngles.x) * Mathf.PI / 180) * cameraDistance;
-                var tran = ca.ScreenToWorldPoint(position) - new Vector3(0, 0, tilt);
+                var dragPoint = ca.ScreenToWorldPoint(position) - new Vector3(0, 0, tilt);
                 if (!lastPoint.Equals(Vector3.positiveInfinity))
                 {
-                    float targetX = (tran.x - lastPoint.x) * reviveMoveSpeed;
-                    float targetY = (tran.z - lastPoint.z) * reviveMoveSpeed;
+                    float targetX = (dragPoint.x - lastPoint.x) * reviveMoveSpeed;
+                    float targetY = (dragPoint.z - lastPoint.z) * reviveMoveSpeed;
 
                     var ocean = carsController.mapBox.transform.parent.Find("Ocean").transform;
                     // The revive area is chosen from the ocean's scale: 20 units for a scale below
@@ -153,7 +153,7 @@ public class PlayerCar : Car
                 }
                 // Stored even when the move was refused, so the next frame measures only the new
                 // finger motion.
-                lastPoint = tran;
+                lastPoint = dragPoint;
             }
         }
         
@@ -229,11 +229,9 @@ public class PlayerCar : Car
         arrowObj.SetActive(true);
         transform.DORotate(defaultRotate, 0.5f);
         
-        float roteteX = cameraRotateX;
+        ca.transform.DORotate(new Vector3(cameraRotateX, 0, 0), 2).SetEase(Ease.OutQuart);
         
-        ca.transform.DORotate(new Vector3(roteteX, 0, 0), 2).SetEase(Ease.OutQuart);
-        
-        float tilt = Mathf.Tan((90 - roteteX) * Mathf.Deg2Rad) * cameraDistance;
+        float tilt = Mathf.Tan((90 - cameraRotateX) * Mathf.Deg2Rad) * cameraDistance;
 
         Vector3 target = new Vector3(transform.position.x, cameraDistance, transform.position.z - tilt - cameraOffset);
         
@@ -259,9 +257,9 @@ public class PlayerCar : Car
         StartCoroutine("DelayHiddenTip");
     }
 
-    protected override void OnCarCollision(Vector3 collisionPoint, float targetMess)
+    protected override void OnCarCollision(Vector3 collisionPoint, float carMass)
     {
-        base.OnCarCollision(collisionPoint, targetMess);
+        base.OnCarCollision(collisionPoint, carMass);
 
         if (SaveManager.Instance.disableShake == false)
         {
@@ -287,7 +285,7 @@ public class PlayerCar : Car
     }
 
     // 更换玩家车型
-    public void ChangePalyerCarModel()
+    public void ChangePlayerCarModel()
     {
         carModelID = SaveManager.Instance.playerCarID;
         CreateCarModel();
@@ -295,7 +293,7 @@ public class PlayerCar : Car
 
     // 上一个/下一个 车型
     // next: true=next, false=back
-    public void ChangePalyerCarSkin(bool next)
+    public void ChangePlayerCarSkin(bool next)
     {
         int index = SaveManager.Instance.playerCarID;
         if (next)
@@ -356,14 +354,11 @@ public class PlayerCar : Car
         UIManager.Instance.ShowReviveTime();
         revivePosition = RandomRevivePosition();
 
-        float roteteX = cameraRotateX;   // 画面倾斜角度 'x'
+        Vector3 target = new Vector3(revivePosition.x, cameraDistance, revivePosition.z);
+        float tilt = Mathf.Tan((90 - cameraRotateX) * Mathf.Deg2Rad) * cameraDistance;   // 镜头竖直方向上偏移量
 
-        float tilt = cameraDistance;            // 镜头距离玩家的距离 'd'
-        Vector3 target = new Vector3(revivePosition.x, tilt, revivePosition.z);
-        float y = Mathf.Tan((90 - roteteX) * Mathf.Deg2Rad) * tilt;   // 镜头竖直方向上偏移量
-
-        ca.transform.rotation = Quaternion.Euler(roteteX, 0, 0);
-        ca.transform.position = target - new Vector3(0, 0, y);
+        ca.transform.rotation = Quaternion.Euler(cameraRotateX, 0, 0);
+        ca.transform.position = target - new Vector3(0, 0, tilt);
 
         placeholderCar = Instantiate(Resources.Load<GameObject>("Prefab/Game/ReviveRange"));
         placeholderCar.transform.position = new Vector3(revivePosition.x, 0.1f, revivePosition.z);
@@ -377,12 +372,10 @@ public class PlayerCar : Car
         base.Revive();
         if (placeholderCar != null)
         {
-            float roteteX = cameraRotateX;
-
             // A duration of 0 makes these tweens jump straight to the target.
-            ca.transform.DORotate(new Vector3(roteteX, 0, 0), 0).SetEase(Ease.OutQuart);
+            ca.transform.DORotate(new Vector3(cameraRotateX, 0, 0), 0).SetEase(Ease.OutQuart);
         
-            float tilt = Mathf.Tan((90 - roteteX) * Mathf.Deg2Rad) * cameraDistance;
+            float tilt = Mathf.Tan((90 - cameraRotateX) * Mathf.Deg2Rad) * cameraDistance;
 
             Vector3 target = new Vector3(transform.position.x, cameraDistance, transform.position.z - tilt - cameraOffset);
 
@@ -398,16 +391,15 @@ public class PlayerCar : Car
     {
         base.DidDie();
         
-        float roteteX = cameraRotateX;
         // After death the camera moves to a wider shot 35 units high, centred on the world origin
         // rather than on the car.
-        int tilt = 35;
+        int height = 35;
 
-        ca.transform.DORotate(new Vector3(roteteX, 0, 0), 1.5f).SetEase(Ease.OutQuart);
+        ca.transform.DORotate(new Vector3(cameraRotateX, 0, 0), 1.5f).SetEase(Ease.OutQuart);
         
-        float y = Mathf.Tan((90 - roteteX) * Mathf.Deg2Rad) * tilt;
+        float tilt = Mathf.Tan((90 - cameraRotateX) * Mathf.Deg2Rad) * height;
 
-        Vector3 target = new Vector3(0, tilt, - y - cameraOffset);
+        Vector3 target = new Vector3(0, height, - tilt - cameraOffset);
 
         ca.transform.DOMove(target, 1.5f).SetEase(Ease.OutQuart);
     }
