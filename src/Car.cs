@@ -209,8 +209,8 @@ public class Car : MonoBehaviour
             lastCollisionCar = collision.gameObject;
             // Direction the other car faces; in the plain case the push follows it.
             float collisionAngle = collision.gameObject.transform.localRotation.eulerAngles.y;
-            float targetMess = collision.gameObject.GetComponent<Rigidbody>().mass;
-            float thisCarMess = rb.mass;
+            float targetMass = collision.gameObject.GetComponent<Rigidbody>().mass;
+            float thisCarMass = rb.mass;
             bool isThisAtCollisionTail = false;
             bool isTargetAtCollisionTail = false;
             Vector3 collisionPoint = Vector3.zero;
@@ -224,30 +224,30 @@ public class Car : MonoBehaviour
             }
             disableAuto = true;
             Vector3 point = new Vector3(collisionPoint.x, 1f, collisionPoint.z);
-            OnCarCollision(point, thisCarMess);
+            OnCarCollision(point, thisCarMass);
             // Clears velocity so the impulse alone sets the knockback.
             rb.velocity = Vector3.zero;
             // Hit on our tail: push along the rammer's heading. Worked numbers: mass 1 gives 6 *
             // 1.6 * 1 = 9.6; mass 1.5 gives 6 * 2.1 * 1.5 = 18.9.
             if (isThisAtCollisionTail) {
-                Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * (accelerationRate + (thisCarMess - 1)) * thisCarMess);
+                Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * (accelerationRate + (thisCarMass - 1)) * thisCarMass);
                 rb.AddForce(forceDir, ForceMode.Impulse);               
             } else if (isTargetAtCollisionTail) {
-                Vector3 forceDir = Util.GetForceByAngles(180 + transform.rotation.eulerAngles.y, targetMess * collisionSpeed);
+                Vector3 forceDir = Util.GetForceByAngles(180 + transform.rotation.eulerAngles.y, targetMass * collisionSpeed);
                 rb.AddForce(forceDir, ForceMode.Impulse);
             } else {
                 Transform objTransform = collision.gameObject.transform;
                 // When the two headings are within 20 degrees of parallel or opposite, the other
                 // car's heading is a poor push direction. The push then points from it to us
                 // instead.
-                float minMinInMinDelta = Util.GetMinAngleByAngles(transform.rotation.eulerAngles.y, objTransform.rotation.eulerAngles.y);
+                float headingDelta = Util.GetMinAngleByAngles(transform.rotation.eulerAngles.y, objTransform.rotation.eulerAngles.y);
                 float offDelta = 20f;
-                if (minMinInMinDelta < offDelta || minMinInMinDelta > 180f - offDelta) {
+                if (headingDelta < offDelta || headingDelta > 180f - offDelta) {
                     Vector3 dir = new Vector3(transform.position.x - objTransform.position.x, 0, transform.position.z - objTransform.position.z);
                     Quaternion dirQua = Quaternion.LookRotation(dir);
                     collisionAngle = dirQua.eulerAngles.y;
                 }
-                Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * 1.0f * targetMess);
+                Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * targetMass);
                 rb.AddForce(forceDir, ForceMode.Impulse);
             }
             StartCoroutine("resumeAuto");
@@ -263,13 +263,13 @@ public class Car : MonoBehaviour
         Vector3 tPosition = t.position;
         // Atan of dx/dz gives the point's bearing folded into -90..90 degrees, so front and back
         // match; the check before it picks the rear.
-        float jiao = Mathf.Atan((collisionPoint.x - tPosition.x) / (collisionPoint.z - tPosition.z)) * 180.0f / 3.1415927f;
+        float bearing = Mathf.Atan((collisionPoint.x - tPosition.x) / (collisionPoint.z - tPosition.z)) * 180.0f / Mathf.PI;
         
         Vector3 targetV = new Vector3(collisionPoint.x - tPosition.x, 0, collisionPoint.z - tPosition.z);
         Quaternion dirQua = Quaternion.LookRotation(targetV);
         float tailAngle = Mathf.Abs(dirQua.eulerAngles.y - t.rotation.eulerAngles.y);
         bool isTailAtWorldDir = tailAngle > 90 && tailAngle < 270;
-        float dAngle = Mathf.Abs((jiao - t.rotation.eulerAngles.y) % 180);
+        float dAngle = Mathf.Abs((bearing - t.rotation.eulerAngles.y) % 180);
         return isTailAtWorldDir && (dAngle < accelerationAngle || dAngle > (180 - accelerationAngle));
     }
     
@@ -378,12 +378,12 @@ public class Car : MonoBehaviour
     /// </summary>
     private void ReviveSkill() {
         List<GameObject> cars = carsController.LiveCar();
-        foreach (GameObject value in cars) {
-            if (value != gameObject) {
+        foreach (GameObject otherCar in cars) {
+            if (otherCar != gameObject) {
                 Vector3 v = transform.position;
-                Vector3 v2 = value.transform.position;
+                Vector3 v2 = otherCar.transform.position;
                 if ((v2 - v).sqrMagnitude < reviveSkillRange) {
-                    value.GetComponent<Car>().BeReviveSkillHit(gameObject);
+                    otherCar.GetComponent<Car>().BeReviveSkillHit(gameObject);
                 }
             }
         }
@@ -401,9 +401,9 @@ public class Car : MonoBehaviour
         Vector3 dir = new Vector3(v.x - v2.x, 0, v.z - v2.z);
         Quaternion dirQua = Quaternion.LookRotation(dir);
         float collisionAngle = dirQua.eulerAngles.y;
-        float thisCarMess = rb.mass;
+        float thisCarMass = rb.mass;
         // Uses the same force formula as a tail hit, pushing away from the reviving car.
-        Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * (accelerationRate + (thisCarMess - 1)) * thisCarMess);
+        Vector3 forceDir = Util.GetForceByAngles(collisionAngle, collisionSpeed * (accelerationRate + (thisCarMass - 1)) * thisCarMass);
         rb.AddForce(forceDir, ForceMode.Impulse);       
         StartCoroutine("resumeAuto");
     }
@@ -417,18 +417,18 @@ public class Car : MonoBehaviour
         Vector3 v = new Vector3(transform.position.x, 0, transform.position.z);
         for (int i = 0; i < 100; i++) {
             resultPosition = RandomPointFromNavMesh(v, safePositionPadding);
-            bool notNeedTest = true;
-            foreach (GameObject value in carsController.cars) {
-                if (value != gameObject) {
-                    Vector3 otherPosition = new Vector3(value.transform.position.x, 0, value.transform.position.z);
+            bool isClear = true;
+            foreach (GameObject otherCar in carsController.cars) {
+                if (otherCar != gameObject) {
+                    Vector3 otherPosition = new Vector3(otherCar.transform.position.x, 0, otherCar.transform.position.z);
                     Vector3 v2 = otherPosition - resultPosition;
                     if (v2.sqrMagnitude < 2f) {
-                        notNeedTest = false;
+                        isClear = false;
                         break;
                     }
                 }
             }
-            if (notNeedTest) {
+            if (isClear) {
                 break;
             }
         }
@@ -465,7 +465,7 @@ public class Car : MonoBehaviour
         return Vector3.zero;
     }
     
-    protected virtual void OnCarCollision(Vector3 collisionPoint, float targetMess) {
+    protected virtual void OnCarCollision(Vector3 collisionPoint, float carMass) {
     }
     
     public virtual void DidDie() {
