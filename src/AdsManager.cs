@@ -240,19 +240,18 @@ public class AdsManager : MonoBehaviour
         {
             return false;
         }
-        var tempstr = UseAdConf.bannerAd;
-        var tempa = tempstr.Split(',');
-        var tempsec = 0f;
+        var fields = UseAdConf.bannerAd.Split(',');
+        var allowSec = 0f;
         // Field 0 is a 1-based day and field 1 is hours. For example, "3,6" gives (3-1)*86400 +
         // 6*3600 = 194400 seconds after login, and "1,0" gives 0, so the banner is allowed at
         // once.
-        tempsec += (float.Parse(tempa[0]) - 1) * 24 * 60 * 60;
-        tempsec += float.Parse(tempa[1]) * 60 * 60;
-        BannerAllSec = tempsec;
+        allowSec += (float.Parse(fields[0]) - 1) * 24 * 60 * 60;
+        allowSec += float.Parse(fields[1]) * 60 * 60;
+        BannerAllSec = allowSec;
         Debug.Log("IsAllowShowBanner**************");
         Debug.Log("LoginSec" + LoginSec);
-        Debug.Log("AllSec" + tempsec);
-        if (LoginSec >= tempsec) 
+        Debug.Log("AllSec" + allowSec);
+        if (LoginSec >= allowSec) 
         {
             return true;
         }
@@ -265,18 +264,17 @@ public class AdsManager : MonoBehaviour
         {
             return false;
         }
-        var tempstr = UseAdConf.screenAd;
-        var tempa = tempstr.Split(',');
-        var tempsec = 0f;
+        var fields = UseAdConf.screenAd.Split(',');
+        var allowSec = 0f;
         // This uses the same day/hour rule as the banner. screenAd "2,12,..." gives 86400 + 43200
         // = 129600 seconds. Both this window and the cooldown must pass before the method returns
         // true.
-        tempsec += (float.Parse(tempa[0]) - 1) * 24 * 60 * 60;
-        tempsec += float.Parse(tempa[1]) * 60 * 60;
+        allowSec += (float.Parse(fields[0]) - 1) * 24 * 60 * 60;
+        allowSec += float.Parse(fields[1]) * 60 * 60;
         Debug.Log("IsAllowShowInterstitial**************");
         Debug.Log("LoginSec" + LoginSec);
-        Debug.Log("AllSec" + tempsec);
-        if (LoginSec >= tempsec)
+        Debug.Log("AllSec" + allowSec);
+        if (LoginSec >= allowSec)
         {
             
         }

@@ -16,14 +16,14 @@ public class ArenaScoreUI : MonoBehaviour
     public GameObject top3Obj;
     public GameObject topSelfObj;
 
-    private Sprite defaltTopBg;
+    private Sprite defaultTopBg;
     private Sprite selfTopBg;
 
     // Start is called before the first frame update
     void Start()
     {
         // OnEnable runs before Start, so OnEnable must not use these sprites.
-        defaltTopBg = Resources.Load<Sprite>("UI/Common/round_bg1");
+        defaultTopBg = Resources.Load<Sprite>("UI/Common/round_bg1");
         selfTopBg = Resources.Load<Sprite>("UI/Common/round_bg2");
     }
 
@@ -101,7 +101,7 @@ public class ArenaScoreUI : MonoBehaviour
         }
         else
         {
-            bg.sprite = defaltTopBg;
+            bg.sprite = defaultTopBg;
             topKill.color = Color.white;
         }
         // The name takes the kill colour: dark red for the player, white for everyone else.

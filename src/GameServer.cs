@@ -120,10 +120,10 @@ public class GameServer : MonoBehaviour
             task1.Wait();
             return;
         };
-        Task.Run(task).ContinueInMainThreadWith(OnFinishAdConfigDownload);
+        Task.Run(task).ContinueInMainThreadWith(OnFinishGameDownload);
     }
 
-    public void OnFinishAdConfigDownload(Task t)
+    public void OnFinishGameDownload(Task t)
     {
         if(t.IsCompleted)
         {

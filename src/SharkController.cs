@@ -8,7 +8,7 @@ public class SharkController : MonoBehaviour {
     [Header("速度")]
     public float angleSpeed=0.5f;
     public GameObject tailPrefab;
-    private GameObject tarilObj;
+    private GameObject tailObj;
     private float angle;
 
     //圆上的点
@@ -18,9 +18,9 @@ public class SharkController : MonoBehaviour {
     //圆上的点
     private Vector3 _pos;
     void Start () {
-        tarilObj = Instantiate(tailPrefab, transform);
-        tarilObj.transform.localRotation = Quaternion.identity;
-        tarilObj.transform.localPosition = Vector3.zero;
+        tailObj = Instantiate(tailPrefab, transform);
+        tailObj.transform.localRotation = Quaternion.identity;
+        tailObj.transform.localPosition = Vector3.zero;
         angle = 0;
         // Angle 0 puts the fish at (0, -1.8, a): a is the z radius, b the x radius.
         transform.position = new Vector3(b * Mathf.Sin(angle), -1.8f, a * Mathf.Cos(angle));

@@ -375,7 +375,7 @@ public class StatServer : MonoBehaviour
 
                     // The response is closed at once, so its connection is released.
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                    // A non-null dataStream is what OnFinishAdConfigDownload treats as success.
+                    // A non-null dataStream is what OnFinishStatPost treats as success.
                     dataStream = response.GetResponseStream();
                     response.Close();
                 }
@@ -398,10 +398,10 @@ public class StatServer : MonoBehaviour
             timeTask.Wait();
          });
         // ContinueInMainThreadWith runs the callback on Unity's main thread.
-        task.ContinueInMainThreadWith(OnFinishAdConfigDownload);
+        task.ContinueInMainThreadWith(OnFinishStatPost);
     }
 
-    public void OnFinishAdConfigDownload(U3D.Threading.Tasks.Task t)
+    public void OnFinishStatPost(U3D.Threading.Tasks.Task t)
     {
         // Failure is only logged; the event is not retried.
         if (t.IsCompleted && dataStream == null)

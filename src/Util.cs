@@ -10,9 +10,9 @@ public class Util
     {
         float angle = angles * Mathf.Deg2Rad;
         float x = force * Mathf.Sin(angle);
-        float y = force * Mathf.Cos(angle);
+        float z = force * Mathf.Cos(angle);
 
-        Vector3 direction = new Vector3(x, 0, y);
+        Vector3 direction = new Vector3(x, 0, z);
         return direction;
     }
 

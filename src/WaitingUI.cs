@@ -129,9 +129,8 @@ public class WaitingUI : MonoBehaviour
                 mScoreSequence.Append(DOTween.To(value => {
                     // Floors each tween step so the label only shows whole coins, e.g. 100 to 150
                     // over 0.6 seconds.
-                    var num = Mathf.Floor(value);
-                    UpdateCoin((int)num);
-                }, (float)(SaveManager.Instance.coinCount - sourceCoin), (float)SaveManager.Instance.coinCount, 0.6f));
+                    UpdateCoin((int)Mathf.Floor(value));
+                }, SaveManager.Instance.coinCount - sourceCoin, SaveManager.Instance.coinCount, 0.6f));
             });
         } else {
             UpdateCoin(SaveManager.Instance.coinCount);
